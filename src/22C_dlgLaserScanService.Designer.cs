@@ -11,7 +11,7 @@ namespace TORLATIX.LaserScan {
         private System.Windows.Forms.CheckBox chkLogging;
         private System.Windows.Forms.Button btnLoadTestPic;
         private System.Windows.Forms.Button btnGC;
-        private System.Windows.Forms.CheckBox chkUnsorted;
+        protected internal System.Windows.Forms.CheckBox chkUnsorted;
         private System.Windows.Forms.Button btnUnloadPic;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.Label label5;

@@ -9,6 +9,7 @@ namespace Startup
 
         static StartupStub()
         {
+            AssemblyResolving.AssemblyResolver.HookAssemblyResolve();
         }
 
         public StartupStub()

@@ -59,9 +59,18 @@ namespace TORLATIX.LaserScan {
         }
 
         private void btnLoadTestPic_Click(object sender, EventArgs e) {
+            if (openFileDialog1.ShowDialog() == DialogResult.OK) {
+                btnUnloadPic_Click(sender, e);
+                using (Bitmap pic = new Bitmap(openFileDialog1.FileName))
+                    picFrameColor.Image = new Bitmap(pic);
+            }
         }
 
         private void btnUnloadPic_Click(object sender, EventArgs e) {
+            Image pic = picFrameColor.Image;
+            picFrameColor.Image = null;
+            if (pic != null)
+                pic.Dispose();
         }
 
         private void btnGC_Click(object sender, EventArgs e) {
@@ -69,6 +78,7 @@ namespace TORLATIX.LaserScan {
         }
 
         private void chkLogging_CheckedChanged(object sender, EventArgs e) {
+            clsPipeDeform.m_WriteCSVFiles = chkLogging.Checked;
         }
 
         public Bitmap GetFrame() {

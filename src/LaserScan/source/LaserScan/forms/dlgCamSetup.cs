@@ -125,9 +125,9 @@ namespace TORLATIX.LaserScan
             int X = 0, Y = 0;
             try
             {
-                btnClose.Image = ResourcesPool.ImageResources.ButtonIcon32x32("Ok");
+                btnClose.Image = WinCan.ResourcesPool.ImageResources.ButtonIcon32x32("Ok");
                 btnClose.Text = "";
-                btnCancel.Image = ResourcesPool.ImageResources.ButtonIcon32x32("Cancel");
+                btnCancel.Image = WinCan.ResourcesPool.ImageResources.ButtonIcon32x32("Cancel");
                 btnCancel.Text = "";
 
                 // Position the dialog

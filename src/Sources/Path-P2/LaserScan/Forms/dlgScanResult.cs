@@ -1145,6 +1145,25 @@ namespace TORLATIX.LaserScan
 		    this.PerformLayout();
 		}
 
+		/// <summary>
+		/// Messbereich: die Messpunkte von idxFromTo[0] vorwärts bis idxFromTo[1], über das Listenende hinweg
+		/// </summary>
+		private class MeasurementRegion {
+		    public int[] idxFromTo = new int[2];
+		    public int dragFromTo;
+
+		    public bool IsInRegion(int idx) {
+		        if (idxFromTo[0] < idxFromTo[1]) return idxFromTo[0] <= idx && idx <= idxFromTo[1];
+		        return idx >= idxFromTo[0] || idx <= idxFromTo[1]; // über das Listenende (gleiche Enden: ganzer Ring)
+		    }
+		}
+
+		private class DoubleBufferedPanel : Panel {
+		    public DoubleBufferedPanel() {
+		        DoubleBuffered = true;
+		    }
+		}
+
 		private class Circle {
 		    private readonly PointF p1;
 		    private readonly PointF p2;
