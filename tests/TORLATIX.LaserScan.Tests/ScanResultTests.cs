@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+namespace TORLATIX.LaserScan.Tests
+{
+    /// <summary>The scan result dialog as the start shows it: a ring of radii in, circle fit and figures out.</summary>
+    public class ScanResultTests
+    {
+        /// <summary>A ring of radii of the curve <paramref name="radius"/>(angle), one every 5°, leaving out the angles in the gap.</summary>
+        private static List<LaserScanMeasurementData> Ring(Func<double, double> radius, double gapFromDeg = 999, double gapToDeg = 999)
+        {
+            List<LaserScanMeasurementData> ring = new List<LaserScanMeasurementData>();
+            for (int deg = 0; deg < 360; deg += 5)
+            {
+                if (deg > gapFromDeg && deg < gapToDeg) continue;
+                double angle = deg * Math.PI / 180;
+                ring.Add(new LaserScanMeasurementData(radius(angle), deg * 10, 2) { angle = angle });
+            }
+            return ring;
+        }
+
+        private static dlgScanResult Show(List<LaserScanMeasurementData> ring)
+        {
+            dlgScanResult result = null;
+            Ui.Run(() =>
+            {
+                result = new dlgScanResult(ring, false, false, 0, "Standard");
+                result.Show(); // Load calculates the result
+                result.Close();
+            });
+            return result;
+        }
+
+        [Fact]
+        public void CircleGivesItsDiameter()
+        {
+            dlgScanResult result = Show(Ring(a => 300));
+            Assert.Equal(600, result.CalculatedRadius * 2, 0);
+            Assert.Equal(600, result.MinimumDiameter, 0);
+            Assert.Equal(600, result.MaximumDiameter, 0);
+            Assert.Equal(0, result.Ovality, 1);
+            Assert.InRange(result.AreaLoss, 0, 0.5);
+        }
+
+        [Fact]
+        public void EllipseGivesMinMaxDiameterAndOvality()
+        {
+            const double a = 300, b = 200;
+            dlgScanResult result = Show(Ring(t => a * b / Math.Sqrt(Math.Pow(b * Math.Cos(t), 2) + Math.Pow(a * Math.Sin(t), 2))));
+            Assert.InRange(result.MinimumDiameter, 2 * b - 5, 2 * b + 5);
+            Assert.InRange(result.MaximumDiameter, 2 * a - 5, 2 * a + 5);
+            Assert.True(result.Ovality > 10, "ovality " + result.Ovality);
+        }
+
+        [Fact]
+        public void LargeGapStillFindsCircleAndCountsTheGapAsCircle()
+        {
+            // 90° without measurements: without the large-gap branch the chord would cut off ~9 % of the area
+            dlgScanResult result = Show(Ring(a => 250, 100, 190));
+            Assert.Equal(500, result.CalculatedRadius * 2, 0);
+            Assert.InRange(result.AreaLoss, 0, 0.5);
+        }
+    }
+}
