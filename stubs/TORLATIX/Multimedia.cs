@@ -54,6 +54,7 @@ namespace TORLATIX.Tech.Multimedia
                     NextFrame();
                     break;
                 case enmVPFuncID.PlayClip:
+                    if (m_capture != null && m_capture.PosFrames >= m_capture.FrameCount) m_capture.PosFrames = 0; // from the start again
                     m_timer.Enabled = m_capture != null;
                     break;
                 case enmVPFuncID.PauseClip:

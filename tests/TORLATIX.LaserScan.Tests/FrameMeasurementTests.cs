@@ -22,11 +22,11 @@ namespace TORLATIX.LaserScan.Tests
             clsPipeDeform.SetGrabberBorders(0, 0);
         }
 
-        private static float Measure(Bitmap frame, bool vertical = false, float missLeft = 0, float missRight = 0, bool sortRects = true)
+        private static float Measure(Bitmap frame, bool vertical = false, float missLeft = 0, float missRight = 0, bool sortRects = true, int maxRegions = 10)
         {
             List<Rectangle> rects;
             using (frame)
-                return clsPipeDeform.GetParallelLaserRadiusMM(frame, 2.5f, 0, 128, Fov, S, Z, out rects, sortRects, 20, 20000, 10, Rectangle.Empty, vertical, missLeft, missRight);
+                return clsPipeDeform.GetParallelLaserRadiusMM(frame, 2.5f, 0, 128, Fov, S, Z, out rects, sortRects, 20, 20000, maxRegions, Rectangle.Empty, vertical, missLeft, missRight);
         }
 
         [Fact]
@@ -63,6 +63,17 @@ namespace TORLATIX.LaserScan.Tests
             };
             Assert.Equal(expected, Measure(frame()), 1);
             Assert.NotEqual(expected, Measure(frame(), sortRects: false), 1);
+            // at most two regions: the largest two, in the order found
+            Assert.Equal(expected, Measure(frame(), sortRects: false, maxRegions: 2), 1);
+        }
+
+        [Fact]
+        public void CentreOffsetIsTheWallDistanceBeyondTheSpots()
+        {
+            // spots 93.5 px either side see the wall at hix; a pipe of radius 400 has it at sqrt(400² - (s/2)²)
+            double hix = Math.Sqrt(Math.Pow(Ui.ParallelRadius(640, 93.5, Fov, S, 0), 2) - S * S / 4);
+            Assert.Equal(Math.Sqrt(400 * 400 - S * S / 4) - hix, clsPipeDeform.GetParallelLaserCenterOffsetMM(640, 226.5f, 413.5f, Fov, S, 400), 2);
+            Assert.Equal(0, clsPipeDeform.GetParallelLaserCenterOffsetMM(640, 100, 250, Fov, S, 400));
         }
 
         [Fact]
