@@ -149,7 +149,6 @@ namespace TORLATIX.LaserScan
 
         public dlgLaserScan()
         {
-            components = null;
             InitializeComponent();
         }
 
