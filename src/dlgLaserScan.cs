@@ -501,7 +501,7 @@ namespace TORLATIX.LaserScan
             // picFrame
             // 
             this.picFrame.BorderStyle = BorderStyle.FixedSingle;
-            this.picFrame.Location = new Point(8, 8);
+            this.picFrame.Location = new Point(8, 360);
             this.picFrame.Name = "picFrame";
             this.picFrame.Size = new Size(320, 240);
             this.picFrame.SizeMode = PictureBoxSizeMode.Zoom;
@@ -511,7 +511,7 @@ namespace TORLATIX.LaserScan
             // lblRadius
             // 
             this.lblRadius.Font = new Font("Microsoft Sans Serif", 15.75F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-            this.lblRadius.Location = new Point(336, 8);
+            this.lblRadius.Location = new Point(336, 360);
             this.lblRadius.Name = "lblRadius";
             this.lblRadius.Size = new Size(168, 32);
             this.lblRadius.TabIndex = 1;
@@ -610,7 +610,7 @@ namespace TORLATIX.LaserScan
             // 
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.ClientSize = new Size(512, 256);
+            this.ClientSize = new Size(512, 608);
             this.Controls.Add(this.picFrame);
             this.Controls.Add(this.lblRadius);
             this.Controls.Add(this.btnStart);
