@@ -1,6 +1,9 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using Emgu.CV;
+using Emgu.CV.Structure;
 using OpenCvSharp;
 using Xunit;
 
@@ -64,9 +67,13 @@ namespace TORLATIX.LaserScan.Tests
         public void Calibrate2WritesXmlThatGivesTheCamera()
         {
             RenderViews();
+            Cv2.ImWrite(Path.Combine(m_folder, "plain.bmp"), new Mat(480, 640, MatType.CV_8UC3, Scalar.All(128))); // no chessboard found: left out
             string xml = Path.Combine(m_folder, "lens.xml");
             clsCameraCalibratorEmgu calibrator = new clsCameraCalibratorEmgu();
-            Assert.True(calibrator.Calibrate2(m_folder, Cols, Rows, xml));
+            Ui.Run(() =>
+            {
+                using (Ui.WhenOpen<Form>(error => error.Close())) Assert.True(calibrator.Calibrate2(m_folder, Cols, Rows, xml));
+            });
 
             calibrator.LoadIntrinsicCameraParametersFromXML(xml);
             Assert.InRange(calibrator.CenterX(), Cx - 3, Cx + 3);
@@ -78,6 +85,26 @@ namespace TORLATIX.LaserScan.Tests
         }
 
         [Fact]
+        public void UndistortFollowsTheLoadedParametersAndTheImageSize()
+        {
+            // a spot 200 pixels right of the centre: barrel distortion moves it outwards, no distortion leaves it
+            string xml = Path.Combine(m_folder, "lens.xml");
+            clsCameraCalibratorEmgu calibrator = new clsCameraCalibratorEmgu();
+            using (Image<Bgr, byte> frame = new Image<Bgr, byte>(Ui.Frame(640, 480, new System.Drawing.Point(520, 240))))
+            {
+                Ui.Lens(-0.3, xml);
+                calibrator.LoadIntrinsicCameraParametersFromXML(xml);
+                Assert.Equal(Color.Black.ToArgb(), calibrator.UndistortImg(frame).Bitmap.GetPixel(520, 240).ToArgb());
+                Ui.Lens(0, xml);
+                calibrator.LoadIntrinsicCameraParametersFromXML(xml);
+                Assert.Equal(Color.White.ToArgb(), calibrator.UndistortImg(frame).Bitmap.GetPixel(520, 240).ToArgb());
+            }
+            using (Image<Bgr, byte> small = new Image<Bgr, byte>(Ui.Frame(320, 240)))
+            using (Image<Bgr, byte> undistorted = calibrator.UndistortImg(small))
+                Assert.Equal(new[] { 320, 240 }, new[] { undistorted.Width, undistorted.Height });
+        }
+
+        [Fact]
         public void CalibrateShowsViewsAndWritesFolderXml()
         {
             RenderViews();
@@ -85,13 +112,17 @@ namespace TORLATIX.LaserScan.Tests
             {
                 PictureBox original = new PictureBox(), undistorted = new PictureBox();
                 clsCameraCalibratorEmgu calibrator = new clsCameraCalibratorEmgu();
+                // an earlier pincushion lens would undistort the corners from outside the picture: black
+                Ui.Lens(0.3, Path.Combine(m_folder, "lens.xml"));
+                calibrator.LoadIntrinsicCameraParametersFromXML(Path.Combine(m_folder, "lens.xml"));
+                calibrator.UndistortImg(new Image<Bgr, byte>(Ui.Frame(640, 480)));
                 Assert.True(calibrator.Calibrate(m_folder, original, undistorted, Cols, Rows));
                 Assert.True(calibrator.IsCalibrated);
                 Assert.Equal(Path.Combine(m_folder, Path.GetFileName(m_folder) + ".xml"), calibrator.CalibFile.FullName);
                 Assert.True(calibrator.CalibFile.Exists);
                 Assert.InRange(calibrator.CenterX(), Cx - 3, Cx + 3);
                 Assert.NotNull(original.Image);
-                Assert.NotNull(undistorted.Image);
+                Assert.Equal(Color.White.ToArgb(), ((Bitmap)undistorted.Image).GetPixel(0, 0).ToArgb());
             });
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Xml.Serialization;
 using Emgu.CV;
 using OpenCvSharp;
 using Xunit;
@@ -80,14 +79,8 @@ namespace TORLATIX.LaserScan.Tests
         public void CalibrationUndistortsTheFrameFirst()
         {
             // barrel distortion: the spots lie farther out in the undistorted frame
-            IntrinsicCameraParameters lens = new IntrinsicCameraParameters();
-            lens.IntrinsicMatrix.Data[0, 0] = lens.IntrinsicMatrix.Data[1, 1] = 500;
-            lens.IntrinsicMatrix.Data[0, 2] = 320;
-            lens.IntrinsicMatrix.Data[1, 2] = 240;
-            lens.IntrinsicMatrix.Data[2, 2] = 1;
-            lens.DistortionCoeffs.Data[0, 0] = -0.3;
             string xml = Path.GetTempFileName();
-            using (StreamWriter writer = new StreamWriter(xml)) new XmlSerializer(typeof(IntrinsicCameraParameters)).Serialize(writer, lens);
+            IntrinsicCameraParameters lens = Ui.Lens(-0.3, xml);
 
             Point2f[] undistorted;
             using (Mat points = new Mat())

@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace TORLATIX.LaserScan.Tests
@@ -60,6 +64,51 @@ namespace TORLATIX.LaserScan.Tests
             dlgScanResult result = Show(Ring(a => 250, 100, 190));
             Assert.Equal(500, result.CalculatedRadius * 2, 0);
             Assert.InRange(result.AreaLoss, 0, 0.5);
+        }
+
+        [Fact]
+        public void GapAfterTheSecondMeasurementLeavesTheRegionsOnTheRing()
+        {
+            // 65° gap after the second measurement: moving the mouse over the drawing looks up each region's ends
+            List<LaserScanMeasurementData> ring = Ring(a => 250, 5, 70);
+            Ui.Run(() =>
+            {
+                using (dlgScanResult result = new dlgScanResult(ring, false, false, 0, "Standard"))
+                {
+                    result.Show();
+                    result.Refresh();
+                    typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(Ui.Find<Panel>(result, "panelResult"), new object[] { new MouseEventArgs(MouseButtons.None, 0, 5, 440, 0) });
+                    Assert.Equal(500, result.CalculatedRadius * 2, 0);
+                }
+            });
+        }
+
+        [Fact]
+        public void SaveScanReplacesTheScanInTheFile()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "[Measurement]\r\nRadius80=100\r\n"); // a longer scan saved before
+            Ui.Run(() =>
+            {
+                using (dlgScanResult result = new dlgScanResult(Ring(a => 250), false, false, 0, "Standard"))
+                using (Timer answer = new Timer { Interval = 100 })
+                {
+                    result.Show();
+                    ((SaveFileDialog)typeof(dlgScanResult).GetField("saveFileDialog1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result)).FileName = file;
+                    Func<Control, IEnumerable<Control>> all = null;
+                    all = c => c.Controls.Cast<Control>().SelectMany(child => all(child).Concat(new[] { child }));
+                    // the save dialog, then its question whether to overwrite the file: the newest form's button, once its tick is over
+                    answer.Tick += (s, e) => all(Application.OpenForms.Cast<Form>().Last()).OfType<Button>().Where(b => b.Text == "Save" || b.Text == "OK")
+                        .ToList().ForEach(b => b.BeginInvoke((Action)b.PerformClick));
+                    answer.Start();
+                    Ui.Find<Button>(result, "btnSaveScan").PerformClick();
+                }
+            });
+            string saved = File.ReadAllText(file);
+            File.Delete(file);
+            Assert.Contains("Radius71=250", saved);
+            Assert.DoesNotContain("Radius80", saved);
         }
     }
 }

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Concurrent;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Serialization;
+using Emgu.CV;
 using TORLATIX.Core;
 
 namespace TORLATIX.LaserScan.Tests
@@ -79,6 +82,19 @@ namespace TORLATIX.LaserScan.Tests
         {
             double hix = s / 2 * (picHW / 2) / offset / Math.Tan(fovDEG / 2 * Math.PI / 180) + z;
             return Math.Sqrt(hix * hix + s * s / 4);
+        }
+
+        /// <summary>A lens of focal length 500 pixels centred on (320, 240) with radial distortion <paramref name="k1"/>, written to <paramref name="xml"/>.</summary>
+        public static IntrinsicCameraParameters Lens(double k1, string xml)
+        {
+            IntrinsicCameraParameters lens = new IntrinsicCameraParameters();
+            lens.IntrinsicMatrix.Data[0, 0] = lens.IntrinsicMatrix.Data[1, 1] = 500;
+            lens.IntrinsicMatrix.Data[0, 2] = 320;
+            lens.IntrinsicMatrix.Data[1, 2] = 240;
+            lens.IntrinsicMatrix.Data[2, 2] = 1;
+            lens.DistortionCoeffs.Data[0, 0] = k1;
+            using (StreamWriter writer = new StreamWriter(xml)) new XmlSerializer(typeof(IntrinsicCameraParameters)).Serialize(writer, lens);
+            return lens;
         }
 
         /// <summary>Sets a value in the LaserScan.ini beside the plug-in.</summary>

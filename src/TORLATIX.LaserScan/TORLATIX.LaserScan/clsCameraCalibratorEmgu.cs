@@ -178,6 +178,7 @@ public class clsCameraCalibratorEmgu
 			string obj = string.Concat(new object[] { directoryInfo, CipherHelpers.StringTable.GetString(106), directoryInfo.Name, CipherHelpers.StringTable.GetString(142) });
 			toXML(intrinsicCameraParameters, obj);
 			m_intrParam = intrinsicCameraParameters;
+			m_mapx = null;
 			m_calibFile = new FileInfo(obj);
 			m_isCalibrated = true;
 			Image<Bgr, byte> lastImage = new Image<Bgr, byte>(files[files.Length - 1].FullName);
@@ -227,6 +228,10 @@ public class clsCameraCalibratorEmgu
 				Image<Gray, byte> image2 = image.Convert<Gray, byte>();
 				imageSize = new Size(image.Width, image.Height);
 				PointF[] array3 = CameraCalibration.FindChessboardCorners(image2, patternSize, CALIB_CB_TYPE.DEFAULT);
+				if (array3 == null)
+				{
+					continue;
+				}
 				CameraCalibration.DrawChessboardCorners(image2, patternSize, array3);
 				image2.FindCornerSubPix(new PointF[1][] { array3 }, new Size(10, 10), new Size(-1, -1), new MCvTermCriteria(0.05));
 				if (array3.Length == num5)
@@ -241,6 +246,8 @@ public class clsCameraCalibratorEmgu
 					num2++;
 				}
 			}
+			Array.Resize(ref array, num2);
+			Array.Resize(ref array2, num2);
 			intrinsicCameraParameters = new IntrinsicCameraParameters();
 			outExtrs = new ExtrinsicCameraParameters[num2];
 			for (int k = 0; k < num2; k++)
@@ -266,7 +273,7 @@ public class clsCameraCalibratorEmgu
 		{
 			try
 			{
-				if (m_mapx == null && m_mapy == null)
+				if (m_mapx == null || m_mapx.Cols != srcImage.Width || m_mapx.Rows != srcImage.Height)
 				{
 					m_intrParam.InitUndistortMap(srcImage.Width, srcImage.Height, out m_mapx, out m_mapy);
 				}
@@ -288,6 +295,7 @@ public class clsCameraCalibratorEmgu
 	public void LoadIntrinsicCameraParametersFromXML(string path)
 	{
 		m_intrParam = fromXML(path);
+		m_mapx = null;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -318,6 +326,7 @@ public class clsCameraCalibratorEmgu
 		XmlDocument xmlDocument = new XmlDocument();
 		xmlDocument.XmlResolver = null;
 		xmlDocument.Load(reader);
+		reader.Close();
 		XmlSerializer xmlSerializer = new XmlSerializer(typeof(IntrinsicCameraParameters));
 		XmlNodeReader reader2 = new XmlNodeReader(xmlDocument);
 		result = (IntrinsicCameraParameters)xmlSerializer.Deserialize(reader2);

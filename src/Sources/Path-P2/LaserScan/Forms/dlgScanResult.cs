@@ -259,6 +259,7 @@ namespace TORLATIX.LaserScan
 		{
 			this.saveFileDialog1.Filter = "Scan File (*.txt)|*.txt";
 			if (this.saveFileDialog1.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
+			File.Delete(saveFileDialog1.FileName);
 			clsConfiguration Scan = new clsConfiguration(saveFileDialog1.FileName);
 			Scan.Set("Scan", "CamID", m_CameraName);
 			int idx = 0;
@@ -513,11 +514,11 @@ namespace TORLATIX.LaserScan
             if (m_haveLargeGap) {
                 measurementRegion = new MeasurementRegion();
                 measurementRegion.idxFromTo[0] = idxSouth;
-                measurementRegion.idxFromTo[1] = m_gapIdx1 - 1;
+                measurementRegion.idxFromTo[1] = m_gapIdx1;
                 m_measurementRegions.Add(measurementRegion);
 
                 measurementRegion = new MeasurementRegion();
-                measurementRegion.idxFromTo[0] = m_gapIdx2 + 1;
+                measurementRegion.idxFromTo[0] = m_gapIdx2;
                 measurementRegion.idxFromTo[1] = idxNorth;
                 m_measurementRegions.Add(measurementRegion);
             }
