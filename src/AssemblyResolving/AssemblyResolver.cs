@@ -49,7 +49,7 @@ namespace AssemblyResolving
                         RSACryptoServiceProvider.UseMachineKeyStore = true;
                         string shortName = GetShortName(fullName);
                         byte[] nameBytes = Encoding.Unicode.GetBytes(shortName);
-                        string resourceName = CipherHelpers.StringTable.e3XFFWhjQ(18892) + Convert.ToBase64String(CipherHelpers.StringTable.eY2CUcfS3(nameBytes));
+                        string resourceName = CipherHelpers.StringTable.GetString(18892) + Convert.ToBase64String(CipherHelpers.StringTable.HashAssemblyName(nameBytes));
                         Stream stream = typeof(AssemblyResolver).Assembly.GetManifestResourceStream(resourceName);
                         if (stream != null)
                         {
@@ -77,7 +77,7 @@ namespace AssemblyResolving
                                 if (loadFromFile)
                                 {
                                     string folder = Path.Combine(Path.GetTempPath(), resourceName);
-                                    string filePath = Path.Combine(folder, shortName + CipherHelpers.StringTable.e3XFFWhjQ(18924));
+                                    string filePath = Path.Combine(folder, shortName + CipherHelpers.StringTable.GetString(18924));
                                     if (!File.Exists(filePath))
                                     {
                                         Directory.CreateDirectory(Path.GetDirectoryName(filePath));

@@ -27,17 +27,11 @@ namespace CipherHelpers
             return m_strings[index];
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static string e3XFFWhjQ(int index)
-        {
-            return m_strings[index];
-        }
-
         /// <summary>
         /// Hashes the bytes of an assembly name (SHA-1).
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static byte[] eY2CUcfS3(byte[] data)
+        internal static byte[] HashAssemblyName(byte[] data)
         {
             using (SHA1 sha = SHA1.Create())
                 return sha.ComputeHash(data);
