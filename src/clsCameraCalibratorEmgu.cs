@@ -66,10 +66,9 @@ public class clsCameraCalibratorEmgu
 	{
 		if (m_intrParam != null)
 		{
-			double num = m_intrParam.IntrinsicMatrix[1, 1];
-			double num2 = m_intrParam.IntrinsicMatrix[1, 2];
-			double num3 = 2.0 * Math.Atan(num2 / num) * 57.29577951308232;
-			return (float)num3;
+			double focalLength = m_intrParam.IntrinsicMatrix[1, 1];
+			double center = m_intrParam.IntrinsicMatrix[1, 2];
+			return (float)(2.0 * Math.Atan(center / focalLength) * 57.29577951308232);
 		}
 		return -1f;
 	}
@@ -79,10 +78,9 @@ public class clsCameraCalibratorEmgu
 	{
 		if (m_intrParam != null)
 		{
-			double num = m_intrParam.IntrinsicMatrix[0, 0];
-			double num2 = m_intrParam.IntrinsicMatrix[0, 2];
-			double num3 = 2.0 * Math.Atan(num2 / num) * 57.29577951308232;
-			return (float)num3;
+			double focalLength = m_intrParam.IntrinsicMatrix[0, 0];
+			double center = m_intrParam.IntrinsicMatrix[0, 2];
+			return (float)(2.0 * Math.Atan(center / focalLength) * 57.29577951308232);
 		}
 		return -1f;
 	}
@@ -109,7 +107,6 @@ public class clsCameraCalibratorEmgu
 			{
 				files = directoryInfo.GetFiles(CipherHelpers.StringTable.GetString(14));
 			}
-			int num = files.Length;
 			if (files.Length == 0)
 			{
 				return false;
@@ -117,83 +114,73 @@ public class clsCameraCalibratorEmgu
 			IntrinsicCameraParameters intrinsicCameraParameters = null;
 			ExtrinsicCameraParameters[] outExtrs;
 			Image<Bgr, byte> image = null;
-			int num2 = 0;
-			int num3 = chessBoardX;
-			int num4 = chessBoardY;
-			int num5 = num3 * num4;
-			Size patternSize = new Size(num3, num4);
+			int viewCount = 0;
+			int cornerCount = chessBoardX * chessBoardY;
+			Size patternSize = new Size(chessBoardX, chessBoardY);
 			Size imageSize = default(Size);
-			PointF[][] array = new PointF[num][];
-			MCvPoint3D32f[][] array2 = new MCvPoint3D32f[num][];
-			MCvPoint3D32f[] array3 = new MCvPoint3D32f[chessBoardX * chessBoardY * num];
-			PointF[] array4;
-			for (int num6 = 0; num6 < num; num6++)
+			PointF[][] imagePoints = new PointF[files.Length][];
+			MCvPoint3D32f[][] objectPoints = new MCvPoint3D32f[files.Length][];
+			PointF[] corners;
+			for (int i = 0; i < files.Length; i++)
 			{
-				image = new Image<Bgr, byte>(files[num6].FullName);
-				Image<Gray, byte> image2 = image.Convert<Gray, byte>();
+				image = new Image<Bgr, byte>(files[i].FullName);
+				Image<Gray, byte> grayImage = image.Convert<Gray, byte>();
 				imageSize = new Size(image.Width, image.Height);
-				array4 = CameraCalibration.FindChessboardCorners(image2, patternSize, CALIB_CB_TYPE.DEFAULT);
-				if (array4 != null)
+				corners = CameraCalibration.FindChessboardCorners(grayImage, patternSize, CALIB_CB_TYPE.DEFAULT);
+				if (corners != null)
 				{
-					CameraCalibration.DrawChessboardCorners(image2, patternSize, array4);
-					image2.FindCornerSubPix(new PointF[1][] { array4 }, new Size(10, 10), new Size(-1, -1), new MCvTermCriteria(0.05));
-					picOriginal.Image = image2.Bitmap;
+					CameraCalibration.DrawChessboardCorners(grayImage, patternSize, corners);
+					grayImage.FindCornerSubPix(new PointF[1][] { corners }, new Size(10, 10), new Size(-1, -1), new MCvTermCriteria(0.05));
+					picOriginal.Image = grayImage.Bitmap;
 					picOriginal.SizeMode = PictureBoxSizeMode.Zoom;
 					picOriginal.Refresh();
-					if (array4.Length == num5)
+					if (corners.Length == cornerCount)
 					{
-						array2[num2] = new MCvPoint3D32f[num5];
-						for (int num7 = 0; num7 < num5; num7++)
+						objectPoints[viewCount] = new MCvPoint3D32f[cornerCount];
+						for (int j = 0; j < cornerCount; j++)
 						{
-							array[num2] = array4;
-							array2[num2][num7].x = num7 / chessBoardX;
-							array2[num2][num7].y = num7 % chessBoardX;
+							imagePoints[viewCount] = corners;
+							objectPoints[viewCount][j].x = j / chessBoardX;
+							objectPoints[viewCount][j].y = j % chessBoardX;
 						}
-						num2++;
-						Console.WriteLine(CipherHelpers.StringTable.GetString(28), array4.Length, num - num2);
+						viewCount++;
+						Console.WriteLine(CipherHelpers.StringTable.GetString(28), corners.Length, files.Length - viewCount);
 					}
 				}
 			}
-			if (num2 == 0)
+			if (viewCount == 0)
 			{
 				return false;
 			}
-			PointF[][] array5 = new PointF[num2][];
-			MCvPoint3D32f[][] array6 = new MCvPoint3D32f[num2][];
+			PointF[][] viewImagePoints = new PointF[viewCount][];
+			MCvPoint3D32f[][] viewObjectPoints = new MCvPoint3D32f[viewCount][];
 			intrinsicCameraParameters = new IntrinsicCameraParameters();
-			outExtrs = new ExtrinsicCameraParameters[num2];
-			for (int num8 = 0; num8 < num2; num8++)
+			outExtrs = new ExtrinsicCameraParameters[viewCount];
+			for (int k = 0; k < viewCount; k++)
 			{
-				array5[num8] = array[num8];
-				array6[num8] = array2[num8];
-				outExtrs[num8] = new ExtrinsicCameraParameters();
+				viewImagePoints[k] = imagePoints[k];
+				viewObjectPoints[k] = objectPoints[k];
+				outExtrs[k] = new ExtrinsicCameraParameters();
 			}
-			CameraCalibration.CalibrateCamera(array6, array5, imageSize, intrinsicCameraParameters, CALIB_TYPE.DEFAULT, out outExtrs);
-			double num9 = intrinsicCameraParameters.IntrinsicMatrix[0, 0];
-			double num10 = intrinsicCameraParameters.IntrinsicMatrix[1, 1];
-			double num11 = intrinsicCameraParameters.IntrinsicMatrix[0, 2];
-			double num12 = intrinsicCameraParameters.IntrinsicMatrix[1, 2];
-			double num13 = 2.0 * Math.Atan(num11 / num9) * 57.29577951308232;
-			double num14 = 2.0 * Math.Atan(num12 / num10) * 57.29577951308232;
-			string obj = string.Concat(new object[] { directoryInfo, CipherHelpers.StringTable.GetString(106), directoryInfo.Name, CipherHelpers.StringTable.GetString(142) });
-			toXML(intrinsicCameraParameters, obj);
+			CameraCalibration.CalibrateCamera(viewObjectPoints, viewImagePoints, imageSize, intrinsicCameraParameters, CALIB_TYPE.DEFAULT, out outExtrs);
+			string xmlFile = string.Concat(new object[] { directoryInfo, CipherHelpers.StringTable.GetString(106), directoryInfo.Name, CipherHelpers.StringTable.GetString(142) });
+			toXML(intrinsicCameraParameters, xmlFile);
 			m_intrParam = intrinsicCameraParameters;
 			m_mapx = null;
-			m_calibFile = new FileInfo(obj);
+			m_calibFile = new FileInfo(xmlFile);
 			m_isCalibrated = true;
 			Image<Bgr, byte> lastImage = new Image<Bgr, byte>(files[files.Length - 1].FullName);
-			Image<Bgr, byte> image3 = UndistortImg(lastImage);
+			Image<Bgr, byte> undistortedImage = UndistortImg(lastImage);
 			picOriginal.Image = image.Bitmap;
 			picOriginal.SizeMode = PictureBoxSizeMode.Zoom;
 			picOriginal.Refresh();
-			picUndistorted.Image = image3.Bitmap;
+			picUndistorted.Image = undistortedImage.Bitmap;
 			picUndistorted.SizeMode = PictureBoxSizeMode.Zoom;
 			picUndistorted.Refresh();
 		}
 		catch (Exception ex)
 		{
-			Exception ex3 = ex;
-			MessageBox.Show(ex3.ToString());
+			MessageBox.Show(ex.ToString());
 			return false;
 		}
 		return true;
@@ -210,58 +197,54 @@ public class clsCameraCalibratorEmgu
 			{
 				files = directoryInfo.GetFiles(CipherHelpers.StringTable.GetString(14));
 			}
-			int num = files.Length;
 			IntrinsicCameraParameters intrinsicCameraParameters = null;
 			ExtrinsicCameraParameters[] outExtrs;
 			Image<Bgr, byte> image = null;
-			int num2 = 0;
-			int num3 = chessBoardX;
-			int num4 = chessBoardY;
-			int num5 = num3 * num4;
-			Size patternSize = new Size(num3, num4);
+			int viewCount = 0;
+			int cornerCount = chessBoardX * chessBoardY;
+			Size patternSize = new Size(chessBoardX, chessBoardY);
 			Size imageSize = default(Size);
-			PointF[][] array = new PointF[num][];
-			MCvPoint3D32f[][] array2 = new MCvPoint3D32f[num][];
-			for (int i = 0; i < num; i++)
+			PointF[][] imagePoints = new PointF[files.Length][];
+			MCvPoint3D32f[][] objectPoints = new MCvPoint3D32f[files.Length][];
+			for (int i = 0; i < files.Length; i++)
 			{
 				image = new Image<Bgr, byte>(files[i].FullName);
-				Image<Gray, byte> image2 = image.Convert<Gray, byte>();
+				Image<Gray, byte> grayImage = image.Convert<Gray, byte>();
 				imageSize = new Size(image.Width, image.Height);
-				PointF[] array3 = CameraCalibration.FindChessboardCorners(image2, patternSize, CALIB_CB_TYPE.DEFAULT);
-				if (array3 == null)
+				PointF[] corners = CameraCalibration.FindChessboardCorners(grayImage, patternSize, CALIB_CB_TYPE.DEFAULT);
+				if (corners == null)
 				{
 					continue;
 				}
-				CameraCalibration.DrawChessboardCorners(image2, patternSize, array3);
-				image2.FindCornerSubPix(new PointF[1][] { array3 }, new Size(10, 10), new Size(-1, -1), new MCvTermCriteria(0.05));
-				if (array3.Length == num5)
+				CameraCalibration.DrawChessboardCorners(grayImage, patternSize, corners);
+				grayImage.FindCornerSubPix(new PointF[1][] { corners }, new Size(10, 10), new Size(-1, -1), new MCvTermCriteria(0.05));
+				if (corners.Length == cornerCount)
 				{
-					array2[num2] = new MCvPoint3D32f[num5];
-					for (int j = 0; j < num5; j++)
+					objectPoints[viewCount] = new MCvPoint3D32f[cornerCount];
+					for (int j = 0; j < cornerCount; j++)
 					{
-						array[num2] = array3;
-						array2[num2][j].x = j / chessBoardX;
-						array2[num2][j].y = j % chessBoardX;
+						imagePoints[viewCount] = corners;
+						objectPoints[viewCount][j].x = j / chessBoardX;
+						objectPoints[viewCount][j].y = j % chessBoardX;
 					}
-					num2++;
+					viewCount++;
 				}
 			}
-			Array.Resize(ref array, num2);
-			Array.Resize(ref array2, num2);
+			Array.Resize(ref imagePoints, viewCount);
+			Array.Resize(ref objectPoints, viewCount);
 			intrinsicCameraParameters = new IntrinsicCameraParameters();
-			outExtrs = new ExtrinsicCameraParameters[num2];
-			for (int k = 0; k < num2; k++)
+			outExtrs = new ExtrinsicCameraParameters[viewCount];
+			for (int k = 0; k < viewCount; k++)
 			{
 				outExtrs[k] = new ExtrinsicCameraParameters();
 			}
-			CameraCalibration.CalibrateCamera(array2, array, imageSize, intrinsicCameraParameters, CALIB_TYPE.DEFAULT, out outExtrs);
+			CameraCalibration.CalibrateCamera(objectPoints, imagePoints, imageSize, intrinsicCameraParameters, CALIB_TYPE.DEFAULT, out outExtrs);
 			toXML(intrinsicCameraParameters, xmlPath);
 			return true;
 		}
 		catch (Exception ex)
 		{
-			Exception ex2 = ex;
-			MessageBox.Show(ex2.ToString());
+			MessageBox.Show(ex.ToString());
 			return false;
 		}
 	}
@@ -283,8 +266,7 @@ public class clsCameraCalibratorEmgu
 			}
 			catch (Exception ex)
 			{
-				Exception ex2 = ex;
-				MessageBox.Show(ex2.ToString());
+				MessageBox.Show(ex.ToString());
 				return null;
 			}
 		}
@@ -299,13 +281,13 @@ public class clsCameraCalibratorEmgu
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void toXML(IntrinsicCameraParameters npr, string path)
+	private void toXML(IntrinsicCameraParameters parameters, string path)
 	{
 		XmlTextWriter xmlTextWriter = new XmlTextWriter(path, Encoding.UTF8);
 		StringBuilder stringBuilder = new StringBuilder();
 		XmlSerializer xmlSerializer = new XmlSerializer(typeof(IntrinsicCameraParameters));
 		StringWriter stringWriter = new StringWriter(stringBuilder);
-		xmlSerializer.Serialize(stringWriter, npr);
+		xmlSerializer.Serialize(stringWriter, parameters);
 		XmlDocument xmlDocument = new XmlDocument();
 		xmlDocument.LoadXml(stringBuilder.ToString());
 		xmlDocument.Save(xmlTextWriter);
@@ -316,7 +298,6 @@ public class clsCameraCalibratorEmgu
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private IntrinsicCameraParameters fromXML(string path)
 	{
-		IntrinsicCameraParameters result = new IntrinsicCameraParameters();
 		XmlTextReader reader = new XmlTextReader(path)
 		{
 			WhitespaceHandling = WhitespaceHandling.None,
@@ -328,8 +309,7 @@ public class clsCameraCalibratorEmgu
 		xmlDocument.Load(reader);
 		reader.Close();
 		XmlSerializer xmlSerializer = new XmlSerializer(typeof(IntrinsicCameraParameters));
-		XmlNodeReader reader2 = new XmlNodeReader(xmlDocument);
-		result = (IntrinsicCameraParameters)xmlSerializer.Deserialize(reader2);
-		return result;
+		XmlNodeReader nodeReader = new XmlNodeReader(xmlDocument);
+		return (IntrinsicCameraParameters)xmlSerializer.Deserialize(nodeReader);
 	}
 }
