@@ -16,12 +16,12 @@ internal class clsFktThrough5Points
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void gleichungssystem_aufstellen(double[] XValues, double[] YValues)
     {
-        int num = 0;
-        double[,] array = new double[10, 10];
-        for (num = 0; num <= 6; num++)
+        int i = 0;
+        double[,] ko = new double[10, 10];
+        for (i = 0; i <= paz + 1; i++)
         {
-            xi[num] = 0.0;
-            yi[num] = 0.0;
+            xi[i] = 0.0;
+            yi[i] = 0.0;
         }
         xi[1] = XValues[0];
         yi[1] = YValues[0];
@@ -33,18 +33,18 @@ internal class clsFktThrough5Points
         yi[4] = YValues[3];
         xi[5] = XValues[4];
         yi[5] = YValues[4];
-        num = 1;
-        while (num <= 5)
+        i = 1;
+        while (i <= paz)
         {
-            array[num, 1] = Math.Pow(xi[num], 4.0);
-            array[num, 2] = Math.Pow(xi[num], 3.0);
-            array[num, 3] = Math.Pow(xi[num], 2.0);
-            array[num, 4] = xi[num];
-            array[num, 5] = 1.0;
-            array[num, 6] = yi[num];
-            num++;
+            ko[i, 1] = Math.Pow(xi[i], 4.0);
+            ko[i, 2] = Math.Pow(xi[i], 3.0);
+            ko[i, 3] = Math.Pow(xi[i], 2.0);
+            ko[i, 4] = xi[i];
+            ko[i, 5] = 1.0;
+            ko[i, 6] = yi[i];
+            i++;
         }
-        eliminate(array);
+        eliminate(ko);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -56,29 +56,27 @@ internal class clsFktThrough5Points
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void eliminate(double[,] ko)
     {
-        for (int i = 1; i <= 5; i++)
+        for (int i = 1; i <= paz; i++)
         {
-            int num = i;
-            int num2 = i + 1;
-            for (int j = num2; j <= 5; j++)
+            int pivot = i;
+            for (int j = i + 1; j <= paz; j++)
             {
-                if (Math.Abs(ko[j, i]) > Math.Abs(ko[num, i]))
+                if (Math.Abs(ko[j, i]) > Math.Abs(ko[pivot, i]))
                 {
-                    num = j;
+                    pivot = j;
                 }
             }
-            for (int num3 = i; num3 <= 6; num3++)
+            for (int k = i; k <= paz + 1; k++)
             {
-                double num4 = ko[i, num3];
-                ko[i, num3] = ko[num, num3];
-                ko[num, num3] = num4;
+                double swap = ko[i, k];
+                ko[i, k] = ko[pivot, k];
+                ko[pivot, k] = swap;
             }
-            num2 = i + 1;
-            for (int j = num2; j <= 5; j++)
+            for (int j = i + 1; j <= paz; j++)
             {
-                for (int num3 = 6; num3 >= i; num3--)
+                for (int k = paz + 1; k >= i; k--)
                 {
-                    ko[j, num3] -= ko[i, num3] * ko[j, i] / ko[i, i];
+                    ko[j, k] -= ko[i, k] * ko[j, i] / ko[i, i];
                 }
             }
         }
@@ -88,25 +86,24 @@ internal class clsFktThrough5Points
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void substitute(double[,] ko)
     {
-        double num = 0.0;
-        double[] array = new double[10];
-        for (int i = 1; i <= 6; i++)
+        double sum = 0.0;
+        double[] x = new double[10];
+        for (int i = 1; i <= paz + 1; i++)
         {
-            array[i] = 0.0;
+            x[i] = 0.0;
         }
-        for (int j = 5; j >= 1; j--)
+        for (int j = paz; j >= 1; j--)
         {
-            num = 0.0;
-            int num2 = j + 1;
-            for (int i = num2; i <= 5; i++)
+            sum = 0.0;
+            for (int i = j + 1; i <= paz; i++)
             {
-                num += ko[j, i] * array[i];
+                sum += ko[j, i] * x[i];
             }
-            array[j] = (ko[j, 6] - num) / ko[j, j];
+            x[j] = (ko[j, paz + 1] - sum) / ko[j, j];
         }
-        for (int j = 1; j <= 5; j++)
+        for (int j = 1; j <= paz; j++)
         {
-            a[5 - j] = array[j];
+            a[paz - j] = x[j];
         }
     }
 
