@@ -74,7 +74,7 @@ namespace TORLATIX.LaserScan
 
 
 
-		private bool IsDisposed_dlgScanResult = false;
+		private bool m_isDisposed = false;
 		public dlgScanResult(List<LaserScanMeasurementData> radList, bool ServiceMode, bool EnableManualCircle, int CalcAngleTolerance, string CameraName)
 		{
 			//Dieser Aufruf ist für den Windows Form-Designer erforderlich.
@@ -124,8 +124,8 @@ namespace TORLATIX.LaserScan
                 float distanceS;
                 int idxLeast = -1;
                 for( int i=0;i<m_radList.Count;i++) {
-                    LaserScanMeasurementData parent = m_radList[i];
-                    distanceS = DistanceSquare(ref mouseLoc, ref parent.screenCoord);
+                    LaserScanMeasurementData point = m_radList[i];
+                    distanceS = DistanceSquare(ref mouseLoc, ref point.screenCoord);
                     if( distanceS < leastDistanceSquared) {
                         leastDistanceSquared = distanceS;
                         idxLeast = i;
@@ -182,8 +182,8 @@ namespace TORLATIX.LaserScan
         /// </summary>
         protected override void Dispose( bool disposing )
 		{
-            if (IsDisposed_dlgScanResult) return;
-            IsDisposed_dlgScanResult = true;
+            if (m_isDisposed) return;
+            m_isDisposed = true;
             if ( disposing )
 			{
                 m_PenGreen.Dispose();
@@ -336,7 +336,7 @@ namespace TORLATIX.LaserScan
 
 	        float centerX, centerY;
             RectangleF panelSize;
-            float h = (float)Math.Min(clientRectangle.Height, clientRectangle.Width);
+            float h = Math.Min(clientRectangle.Height, clientRectangle.Width);
             panelSize = new RectangleF(0, clientRectangle.Height - h, h, h);
             centerX = panelSize.Left + panelSize.Width * 0.5f;
             centerY = panelSize.Top + panelSize.Height * 0.5f;
@@ -353,19 +353,18 @@ namespace TORLATIX.LaserScan
             m_radFactor = (panelSize.Width * 0.5f - 10) / (float)m_maxRad;
 
 
-            double radius;
+            double offsetX;
 
             PointF p2;
             PointF p1 = new PointF();
             PointF circleCenter = new PointF(centerX, centerY);
             StringFormat xLoc = new StringFormat();
-            foreach (LaserScanMeasurementData p in m_radList)
+            foreach (LaserScanMeasurementData par in m_radList)
             {
-                LaserScanMeasurementData par = p;
-                radius = Math.Cos(par.angle - (Math.PI/2.0)) * par.rad * m_radFactor;
-                double kz = Math.Sin(par.angle - (Math.PI / 2.0)) * par.rad * m_radFactor;
-                par.screenCoord.X = centerX + (float)radius;
-                par.screenCoord.Y = centerY + (float)kz;
+                offsetX = Math.Cos(par.angle - (Math.PI/2.0)) * par.rad * m_radFactor;
+                double offsetY = Math.Sin(par.angle - (Math.PI / 2.0)) * par.rad * m_radFactor;
+                par.screenCoord.X = centerX + (float)offsetX;
+                par.screenCoord.Y = centerY + (float)offsetY;
             }
 
 	        DrawMeasurementRegions(g, circleCenter);
@@ -500,13 +499,13 @@ namespace TORLATIX.LaserScan
             int idxNorth = 0;
 	        int idxSouth = 0;
 	        for( int i=0;i<m_radList.Count;i++) {
-                LaserScanMeasurementData parent = m_radList[i];
-                double angleCalc = parent.angle - (Math.PI/2.0);
-                parent.x = Math.Cos(angleCalc)*parent.rad;
-                parent.y = Math.Sin(angleCalc)*parent.rad;
-                parent.worldCoord = new PointF((float)parent.x, (float)parent.y);
-	            if (parent.x < m_radList[idxNorth].x ) idxNorth = i;
-	            else if (parent.x > m_radList[idxSouth].x ) idxSouth = i;
+                LaserScanMeasurementData point = m_radList[i];
+                double angleCalc = point.angle - (Math.PI/2.0);
+                point.x = Math.Cos(angleCalc)*point.rad;
+                point.y = Math.Sin(angleCalc)*point.rad;
+                point.worldCoord = new PointF((float)point.x, (float)point.y);
+	            if (point.x < m_radList[idxNorth].x ) idxNorth = i;
+	            else if (point.x > m_radList[idxSouth].x ) idxSouth = i;
 	        }
 	      
 	        m_measurementRegions.Clear();
@@ -666,8 +665,7 @@ namespace TORLATIX.LaserScan
             // minDia
             double minDia = 100*m_calculatedCircle.Radius;
             double maxDia = 0;
-            foreach (var l in m_radList){
-                LaserScanMeasurementData d = l;
+            foreach (LaserScanMeasurementData d in m_radList){
                 double d2 = d.oangle + Math.PI;
                 if (d2 > Math.PI) d2 -= Math.PI*2;
 
@@ -1210,7 +1208,7 @@ namespace TORLATIX.LaserScan
 	        private float length(PointF A, PointF B) {
 		        float distY = B.Y-A.Y;
 		        float distX = B.X-A.X;
-		        return ( (float) Math.Sqrt((double) (distY*distY+distX*distX)));
+		        return ( (float) Math.Sqrt(distY*distY+distX*distX));
 	        }
 		}
 	}
