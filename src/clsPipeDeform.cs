@@ -287,7 +287,7 @@ namespace TORLATIX.LaserScan
             if (m_IsRauschKS135)
             {
                 mid0X = mid1X = 0;
-                int midX = (int)(dat.width / 2);
+                int midX = dat.width / 2;
                 if (rects != null && rects.Count < 10 && rects.Count >= 1)
                 {
                     int lineIndex;
@@ -317,21 +317,21 @@ namespace TORLATIX.LaserScan
                         mid1X = 0;
                     }
 
-                    int scpePose = 0;
+                    int laserPosition = 0;
                     if (mid0X == 0 && mid1X == 0) // no laser
-                        scpePose = 0;
+                        laserPosition = 0;
                     else if (mid0X > midX && mid1X == 0) //one laser on the rigth side
-                        scpePose = 1;
+                        laserPosition = 1;
                     else if (mid0X > midX && mid1X > midX) //two laser on the rigth side
-                        scpePose = 1;
+                        laserPosition = 1;
                     else if (mid0X > midX && mid1X < midX) //one laser on the left and one laser on the right side (valid range for scan) 
-                        scpePose = 2;
+                        laserPosition = 2;
                     else if (mid0X < midX && mid1X < midX) //two laser on the left side
-                        scpePose = 0;
+                        laserPosition = 0;
                     else if (mid0X < midX && mid1X == 0) //one laser on the left side
-                        scpePose = 0;
+                        laserPosition = 0;
 
-                    if (scpePose == 0)
+                    if (laserPosition == 0)
                         return 0;
 
                     switch (m_RauschKS135ScanState)
@@ -339,7 +339,7 @@ namespace TORLATIX.LaserScan
                         case -1: //Off, wait for MakeMark Command
                             break;
                         case 0: //Wait for left only
-                            if (scpePose == 2)
+                            if (laserPosition == 2)
                             {
                                 m_RauschKS135ScanState = 1;
                                 clsLogging.WriteForcedMsg(clsLogging.enmMsgTypes.Msg, clsCore.enmClassTypes.Laser, "Pipe", "GetRauschScanRadiusMMReduce", "indicator 0 -->" + m_RauschKS135ScanState.ToString());
@@ -347,7 +347,7 @@ namespace TORLATIX.LaserScan
                             }
                             break;
                         case 1: //Wait for single
-                            if (scpePose == 1)
+                            if (laserPosition == 1)
                             {
                                 m_RauschKS135ScanState = 2;
                                 clsLogging.WriteForcedMsg(clsLogging.enmMsgTypes.Msg, clsCore.enmClassTypes.Laser, "Pipe", "GetRauschScanRadiusMMReduce", "indicator 1 -->" + m_RauschKS135ScanState.ToString());
@@ -355,12 +355,12 @@ namespace TORLATIX.LaserScan
                             }
                             break;
                         case 2: //Wait for Right
-                            if (scpePose == 1)
+                            if (laserPosition == 1)
                             {
                                 rects = new List<Rectangle>(); //clear reactangle list
                                 return 0;
                             }
-                            if (scpePose == 2)
+                            if (laserPosition == 2)
                             {
                                 m_RauschKS135ScanState = 3;
                                 clsLogging.WriteForcedMsg(clsLogging.enmMsgTypes.Msg, clsCore.enmClassTypes.Laser, "Pipe", "GetRauschScanRadiusMMReduce", "indicator 2 -->" + m_RauschKS135ScanState.ToString());
@@ -368,7 +368,7 @@ namespace TORLATIX.LaserScan
                             }
                             break;
                         case 3: //Wait for Rigth only
-                            if (scpePose == 1)
+                            if (laserPosition == 1)
                             {
                                 m_RauschKS135ScanState = 4;
                                 clsLogging.WriteForcedMsg(clsLogging.enmMsgTypes.Msg, clsCore.enmClassTypes.Laser, "Pipe", "GetRauschScanRadiusMMReduce", "indicator 3 -->" + m_RauschKS135ScanState.ToString());
@@ -376,7 +376,7 @@ namespace TORLATIX.LaserScan
                             }
                             break;
                         case 4: //Wait for Off
-                            if (scpePose == 2)
+                            if (laserPosition == 2)
                             {
                                 m_RauschKS135ScanState = -1;
                                 clsLogging.WriteForcedMsg(clsLogging.enmMsgTypes.Msg, clsCore.enmClassTypes.Laser, "Pipe", "GetRauschScanRadiusMMReduce", "indicator 4 -->" + m_RauschKS135ScanState.ToString());
@@ -434,26 +434,26 @@ namespace TORLATIX.LaserScan
                     {
                         if (missLeft == 0 && missRight == 0)
                         {
-                            CalculatedRad = GetParallelLaserRadiusMM((float)dat.height, mid0Y, mid1Y, fovDEG, s, z);
-                            CalculatedRadMinus1 = GetParallelLaserRadiusMM((float)dat.height, mid0Y - 1, mid1Y, fovDEG, s, z);
+                            CalculatedRad = GetParallelLaserRadiusMM(dat.height, mid0Y, mid1Y, fovDEG, s, z);
+                            CalculatedRadMinus1 = GetParallelLaserRadiusMM(dat.height, mid0Y - 1, mid1Y, fovDEG, s, z);
                         }
                         else
                         {
-                            CalculatedRad = GetParallelLaserRadiusMM((float)dat.height, mid0Y, mid1Y, fovDEG, s, z, missLeft, missRight);
-                            CalculatedRadMinus1 = GetParallelLaserRadiusMM((float)dat.height, mid0Y - 1, mid1Y, fovDEG, s, z, missLeft, missRight);
+                            CalculatedRad = GetParallelLaserRadiusMM(dat.height, mid0Y, mid1Y, fovDEG, s, z, missLeft, missRight);
+                            CalculatedRadMinus1 = GetParallelLaserRadiusMM(dat.height, mid0Y - 1, mid1Y, fovDEG, s, z, missLeft, missRight);
                         }
                     }
                     else
                     {
                         if (missLeft == 0 && missRight == 0)
                         {
-                            CalculatedRad = GetParallelLaserRadiusMM((float)dat.width, mid0X, mid1X, fovDEG, s, z);
-                            CalculatedRadMinus1 = GetParallelLaserRadiusMM((float)dat.width, mid0X - 1, mid1X, fovDEG, s, z);
+                            CalculatedRad = GetParallelLaserRadiusMM(dat.width, mid0X, mid1X, fovDEG, s, z);
+                            CalculatedRadMinus1 = GetParallelLaserRadiusMM(dat.width, mid0X - 1, mid1X, fovDEG, s, z);
                         }
                         else
                         {
-                            CalculatedRad = GetParallelLaserRadiusMM((float)dat.width, mid0X, mid1X, fovDEG, s, z, missLeft, missRight);
-                            CalculatedRadMinus1 = GetParallelLaserRadiusMM((float)dat.width, mid0X - 1, mid1X, fovDEG, s, z, missLeft, missRight);
+                            CalculatedRad = GetParallelLaserRadiusMM(dat.width, mid0X, mid1X, fovDEG, s, z, missLeft, missRight);
+                            CalculatedRadMinus1 = GetParallelLaserRadiusMM(dat.width, mid0X - 1, mid1X, fovDEG, s, z, missLeft, missRight);
                         }
                     }
                     deltaRadPerPixel = CalculatedRadMinus1 - CalculatedRad;
@@ -466,18 +466,16 @@ namespace TORLATIX.LaserScan
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static float GetParallelLaserRadiusMM(float picHW, float m0, float m1, float fovDEG, float s, float z)
         {
-            float picWidth = picHW;
-            float picCenter = picWidth * 0.5f;
+            float picCenter = picHW * 0.5f;
 
             if (Math.Sign(picCenter - m0) == Math.Sign(picCenter - m1))
                 return 0;
             else
             {
-                float picFoW = fovDEG;
-                float picFoW2 = picFoW * 0.5f;
-                float pp1 = (float)Math.Abs(picCenter - m0);
+                float picFoW2 = fovDEG * 0.5f;
+                float pp1 = Math.Abs(picCenter - m0);
                 float pAB = picCenter;
-                float qq1 = (float)Math.Abs(picCenter - m1);
+                float qq1 = Math.Abs(picCenter - m1);
                 float qAB = picCenter;
 
                 pq1AV = (pp1 + qq1) * 0.5f;
@@ -491,7 +489,6 @@ namespace TORLATIX.LaserScan
                 float sHalf = s * 0.5f;
                 float lX = sHalf / px;
                 float lY = sHalf / qx;
-                float ab2 = pAB * sHalf / pp1;
                 float lXi = (float)(lX / Math.Tan(0.017453292519943295 * picFoW2));
                 float lYi = (float)(lY / Math.Tan(0.017453292519943295 * picFoW2));
                 float hix = (lXi + lYi) * 0.5f + z;
@@ -509,7 +506,7 @@ namespace TORLATIX.LaserScan
 
             float thetaMiss = (float)((fovDEG / 2) * (Math.PI / 180));    //From middle to the point of pass the ray (1)
             float picCenter = picHW * 0.5f;
-            a = (float)Math.Abs(picCenter - m0);
+            a = Math.Abs(picCenter - m0);
             float x1H = a / picCenter;
 
             if (Math.Abs(missLeft) >= 0.001)
@@ -527,7 +524,7 @@ namespace TORLATIX.LaserScan
                 x3L = sHalf / x1H;
                 thetaOUT = (float)(x3L / Math.Tan(thetaMiss));
             }
-            b = (float)Math.Abs(picCenter - m1);
+            b = Math.Abs(picCenter - m1);
             float x2H = b / picCenter;
 
             if (Math.Abs(missRight) >= 0.001)
@@ -555,18 +552,16 @@ namespace TORLATIX.LaserScan
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static float GetParallelLaserCenterOffsetMM(float picHW, float m0, float m1, float fovDEG, float s, float r)
         {
-            float picWidth = picHW;
-            float picCenter = picWidth * 0.5f;
+            float picCenter = picHW * 0.5f;
 
             if (Math.Sign(picCenter - m0) == Math.Sign(picCenter - m1))
                 return 0;
             else
             {
-                float picFoW = fovDEG;
-                float picFoW2 = picFoW * 0.5f;
-                float pp1 = (float)Math.Abs(picCenter - m0);
+                float picFoW2 = fovDEG * 0.5f;
+                float pp1 = Math.Abs(picCenter - m0);
                 float pAB = picCenter;
-                float qq1 = (float)Math.Abs(picCenter - m1);
+                float qq1 = Math.Abs(picCenter - m1);
                 float qAB = picCenter;
 
                 pq1AV = (pp1 + qq1) * 0.5f;
@@ -580,7 +575,6 @@ namespace TORLATIX.LaserScan
                 float sHalf = s * 0.5f;
                 float lX = sHalf / px;
                 float lY = sHalf / qx;
-                float ab2 = pAB * sHalf / pp1;
                 float lXi = (float)(lX / Math.Tan(0.017453292519943295 * picFoW2));
                 float lYi = (float)(lY / Math.Tan(0.017453292519943295 * picFoW2));
 
