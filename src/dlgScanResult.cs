@@ -358,7 +358,7 @@ namespace TORLATIX.LaserScan
             PointF p2;
             PointF p1 = new PointF();
             PointF circleCenter = new PointF(centerX, centerY);
-            StringFormat xLoc = new StringFormat();
+            using StringFormat xLoc = new StringFormat();
             foreach (LaserScanMeasurementData par in m_radList)
             {
                 offsetX = Math.Cos(par.angle - (Math.PI/2.0)) * par.rad * m_radFactor;
@@ -645,7 +645,7 @@ namespace TORLATIX.LaserScan
                     addCrossProduct(new PointF((float)pBefore.x, (float)pBefore.y), m_calculatedCircle.Center);
                     LaserScanMeasurementData pAfter = m_radList[m_gapIdx2 + 1];
                     addCrossProduct(m_calculatedCircle.Center, new PointF((float)pAfter.x, (float)pAfter.y));
-                    angleSum = (pAfter.oangle - pBefore.oangle)*0.5*m_calculatedCircle.Radius*m_calculatedCircle.Radius;
+                    angleSum = ((pAfter.oangle - pBefore.oangle + Math.PI*2) % (Math.PI*2))*0.5*m_calculatedCircle.Radius*m_calculatedCircle.Radius;
                     idx = m_gapIdx2;
 
                 }
@@ -698,7 +698,7 @@ namespace TORLATIX.LaserScan
 	    }
 
 	    private double FindRadiusAtAngle(double angle, double circleRadius) {
-	        if (m_haveLargeGap && m_radList[m_gapIdx1 - 1].oangle < angle && angle < m_radList[m_gapIdx2 + 1].oangle) {
+	        if (m_haveLargeGap && (angle - m_radList[m_gapIdx1 - 1].oangle + Math.PI*2) % (Math.PI*2) < (m_radList[m_gapIdx2 + 1].oangle - m_radList[m_gapIdx1 - 1].oangle + Math.PI*2) % (Math.PI*2)) {
                 return circleRadius;
 	        }
             double radius = 0;
@@ -706,6 +706,7 @@ namespace TORLATIX.LaserScan
 	        double angleDiff;
 	        foreach (LaserScanMeasurementData p in m_radList) {
 	            angleDiff = Math.Abs(angle - p.oangle);
+	            if (angleDiff > Math.PI) angleDiff = Math.PI * 2 - angleDiff;
 	            if (angleDiff < angleBest) {
 	                angleBest = angleDiff;
 	                radius = p.oradius;
@@ -808,7 +809,6 @@ namespace TORLATIX.LaserScan
 					sw.WriteLine("Schadensart:		" + s);
 					s = m_cfgTransferdata.GetString("Main", "InspectNo", "");
 					sw.WriteLine("Inspektionsaufnahme: " + s);
-					SectioName = s;
 					s = m_cfgTransferdata.GetString("Main","Text5" , "");
 					sw.WriteLine("Ursache/Ursachenart:	" + s);
 					s = m_cfgTransferdata.GetString("Main","Text8" , "");
@@ -835,6 +835,7 @@ namespace TORLATIX.LaserScan
 				sw.WriteLine("\t" + string.Format("{0:000.0#}", f) + "\t" + (this.CalculatedRadius * 2).ToString("N4") + "\t" + this.MinimumDiameter.ToString("N4") + "\t" + this.MaximumDiameter.ToString("N4") + "\t" + this.Ovality.ToString("N2") + "\t" + ";-");
 
 				Distance = f.ToString("N2") + "m";
+				SectioName = m_cfgTransferdata.GetString("Main", "InspectNo", "");
 			}
  
 		}

@@ -55,6 +55,11 @@ namespace TORLATIX.LaserScan.Tests
             Assert.InRange(result.MinimumDiameter, 2 * b - 5, 2 * b + 5);
             Assert.InRange(result.MaximumDiameter, 2 * a - 5, 2 * a + 5);
             Assert.True(result.Ovality > 10, "ovality " + result.Ovality);
+
+            // a dent at 88° lies across from the point at 275°, past ±180° as seen from the circle's centre, not across from the bulge at 250°
+            List<LaserScanMeasurementData> ring = Ring(t => Math.Abs(t - 250 * Math.PI / 180) < 1e-9 ? 260 : 250, 252, 272);
+            ring.Insert(18, new LaserScanMeasurementData(200, 880, 2) { angle = 88 * Math.PI / 180 });
+            Assert.InRange(Show(ring).MinimumDiameter, 445, 455);
         }
 
         [Fact]
@@ -64,6 +69,8 @@ namespace TORLATIX.LaserScan.Tests
             dlgScanResult result = Show(Ring(a => 250, 100, 190));
             Assert.Equal(500, result.CalculatedRadius * 2, 0);
             Assert.InRange(result.AreaLoss, 0, 0.5);
+            // the gap across the left side, where the angles from the circle's centre pass from +180° to -180°
+            Assert.InRange(Show(Ring(a => 250, 240, 300)).AreaLoss, 0, 0.5);
         }
 
         [Fact]
@@ -84,27 +91,50 @@ namespace TORLATIX.LaserScan.Tests
             });
         }
 
-        [Fact]
-        public void SaveScanReplacesTheScanInTheFile()
+        /// <summary>Shows the dialog on <paramref name="dataPath"/>, clicks <paramref name="button"/> and answers the save dialog (<paramref name="file"/>, if given) and its question whether to overwrite.</summary>
+        private static void Save(string button, string dataPath, string file = null)
         {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, "[Measurement]\r\nRadius80=100\r\n"); // a longer scan saved before
             Ui.Run(() =>
             {
-                using (dlgScanResult result = new dlgScanResult(Ring(a => 250), false, false, 0, "Standard"))
+                using (dlgScanResult result = new dlgScanResult(Ring(a => 250), false, false, 0, "Standard") { DataPath = dataPath })
                 using (Timer answer = new Timer { Interval = 100 })
                 {
                     result.Show();
-                    ((SaveFileDialog)typeof(dlgScanResult).GetField("saveFileDialog1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result)).FileName = file;
+                    if (file != null) ((SaveFileDialog)typeof(dlgScanResult).GetField("saveFileDialog1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result)).FileName = file;
                     Func<Control, IEnumerable<Control>> all = null;
                     all = c => c.Controls.Cast<Control>().SelectMany(child => all(child).Concat(new[] { child }));
                     // the save dialog, then its question whether to overwrite the file: the newest form's button, once its tick is over
                     answer.Tick += (s, e) => all(Application.OpenForms.Cast<Form>().Last()).OfType<Button>().Where(b => b.Text == "Save" || b.Text == "OK")
                         .ToList().ForEach(b => b.BeginInvoke((Action)b.PerformClick));
                     answer.Start();
-                    Ui.Find<Button>(result, "btnSaveScan").PerformClick();
+                    Ui.Find<Button>(result, button).PerformClick();
                 }
             });
+        }
+
+        [Fact]
+        public void SaveResultWritesPictureAndProtocolLine()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "LaserScanData" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "Main.pas"), "[Main]\r\nInspectNo=S12\r\nMeter=3\r\nDistance=12.5\r\n");
+            Save("btnSaveScanPic", data);
+            // the name from Main.pas; the save dialog adds no .png to a name ending in ".5"
+            File.Move(Path.Combine(data, "S12_3_012.5"), Path.Combine(data, "first.png"));
+            Save("btnSaveScanPic", data); // the protocol file is there now
+            byte[] first = File.ReadAllBytes(Path.Combine(data, "first.png")), second = File.ReadAllBytes(Path.Combine(data, "S12_3_012.5"));
+            string[] protocol = File.ReadAllLines(Path.Combine(data, "S12_3.txt"));
+            Directory.Delete(data, true);
+            Assert.Equal(2, protocol.Count(line => line.EndsWith(";-")));
+            Assert.Equal(first, second); // the section name on both
+        }
+
+        [Fact]
+        public void SaveScanReplacesTheScanInTheFile()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "[Measurement]\r\nRadius80=100\r\n"); // a longer scan saved before
+            Save("btnSaveScan", "", file);
             string saved = File.ReadAllText(file);
             File.Delete(file);
             Assert.Contains("Radius71=250", saved);
