@@ -315,7 +315,7 @@ namespace TORLATIX.LaserScan
 		private Boolean SetIniPath(string path)
 		{
 			Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.CurrentUser;
-			Microsoft.Win32.RegistryKey rkWN = rk.CreateSubKey("Software\\Schwenk24");
+			using Microsoft.Win32.RegistryKey rkWN = rk.CreateSubKey("Software\\Schwenk24");
 			rkWN.SetValue("WDRIVE", path);
 			return true;
 		}

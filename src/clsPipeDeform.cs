@@ -262,16 +262,16 @@ namespace TORLATIX.LaserScan
             Image<Bgr, byte> ibgr = new Image<Bgr, byte>(bmpRGB);
 
             if (m_Calibrator != null)
-                ibgr = m_Calibrator.UndistortImg(ibgr);
+                using (Image<Bgr, byte> distorted = ibgr) ibgr = m_Calibrator.UndistortImg(distorted);
 
             Image<Gray, byte> imgg = ibgr.Convert<Gray, byte>();
-            imgg = ((imgg - 50) * contrast) + 50;
+            using (Image<Gray, byte> grey = imgg, shifted = grey - 50, scaled = shifted * contrast) imgg = scaled + 50;
             if (bmGrey != null)
                 bmGrey.Dispose();
             bmGrey = (Bitmap)imgg.Bitmap.Clone();
             if (median != 0)
-                imgg = imgg.SmoothMedian(median);
-            imgg = imgg.ThresholdBinary(new Gray(threshhold), new Gray(255));
+                using (Image<Gray, byte> unsmoothed = imgg) imgg = unsmoothed.SmoothMedian(median);
+            using (Image<Gray, byte> unthresholded = imgg) imgg = unthresholded.ThresholdBinary(new Gray(threshhold), new Gray(255));
             if (bmBW != null)
                 bmBW.Dispose();
             bmBW = imgg.Bitmap.Clone(new Rectangle(0, 0, imgg.Bitmap.Width, imgg.Bitmap.Height), PixelFormat.Format24bppRgb);

@@ -309,7 +309,7 @@ namespace TORLATIX.LaserScan
         /// </remarks>
         private void btnAdditionalSettings_Click(object sender, EventArgs e)
         {
-            dlgSettingsRauschKS60D dlg = new dlgSettingsRauschKS60D();   
+            using dlgSettingsRauschKS60D dlg = new dlgSettingsRauschKS60D();   
             dlg.vcr = vcr;
             dlg.ShowDialog(this);
         }
