@@ -123,15 +123,16 @@ public class clsCameraCalibratorEmgu
 			PointF[] corners;
 			for (int i = 0; i < files.Length; i++)
 			{
+				if (image != null) image.Dispose();
 				image = new Image<Bgr, byte>(files[i].FullName);
-				Image<Gray, byte> grayImage = image.Convert<Gray, byte>();
+				using Image<Gray, byte> grayImage = image.Convert<Gray, byte>();
 				imageSize = new Size(image.Width, image.Height);
 				corners = CameraCalibration.FindChessboardCorners(grayImage, patternSize, CALIB_CB_TYPE.DEFAULT);
 				if (corners != null)
 				{
-					CameraCalibration.DrawChessboardCorners(grayImage, patternSize, corners);
 					grayImage.FindCornerSubPix(new PointF[1][] { corners }, new Size(10, 10), new Size(-1, -1), new MCvTermCriteria(0.05));
-					picOriginal.Image = grayImage.Bitmap;
+					CameraCalibration.DrawChessboardCorners(grayImage, patternSize, corners);
+					picOriginal.Image = (Bitmap)grayImage.Bitmap.Clone();
 					picOriginal.SizeMode = PictureBoxSizeMode.Zoom;
 					picOriginal.Refresh();
 					if (corners.Length == cornerCount)
@@ -171,6 +172,7 @@ public class clsCameraCalibratorEmgu
 			m_isCalibrated = true;
 			Image<Bgr, byte> lastImage = new Image<Bgr, byte>(files[files.Length - 1].FullName);
 			Image<Bgr, byte> undistortedImage = UndistortImg(lastImage);
+			lastImage.Dispose();
 			picOriginal.Image = image.Bitmap;
 			picOriginal.SizeMode = PictureBoxSizeMode.Zoom;
 			picOriginal.Refresh();
@@ -209,15 +211,16 @@ public class clsCameraCalibratorEmgu
 			for (int i = 0; i < files.Length; i++)
 			{
 				image = new Image<Bgr, byte>(files[i].FullName);
-				Image<Gray, byte> grayImage = image.Convert<Gray, byte>();
+				using Image<Gray, byte> grayImage = image.Convert<Gray, byte>();
 				imageSize = new Size(image.Width, image.Height);
+				image.Dispose();
 				PointF[] corners = CameraCalibration.FindChessboardCorners(grayImage, patternSize, CALIB_CB_TYPE.DEFAULT);
 				if (corners == null)
 				{
 					continue;
 				}
-				CameraCalibration.DrawChessboardCorners(grayImage, patternSize, corners);
 				grayImage.FindCornerSubPix(new PointF[1][] { corners }, new Size(10, 10), new Size(-1, -1), new MCvTermCriteria(0.05));
+				CameraCalibration.DrawChessboardCorners(grayImage, patternSize, corners);
 				if (corners.Length == cornerCount)
 				{
 					objectPoints[viewCount] = new MCvPoint3D32f[cornerCount];

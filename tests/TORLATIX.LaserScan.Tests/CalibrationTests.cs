@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Emgu.CV;
 using Emgu.CV.Structure;
@@ -76,8 +77,9 @@ namespace TORLATIX.LaserScan.Tests
             });
 
             calibrator.LoadIntrinsicCameraParametersFromXML(xml);
-            Assert.InRange(calibrator.CenterX(), Cx - 3, Cx + 3);
-            Assert.InRange(calibrator.CenterY(), Cy - 3, Cy + 3);
+            // sub-pixel corners from the view itself, not from one with the corner marks drawn in
+            Assert.InRange(calibrator.CenterX(), Cx - 0.4, Cx + 0.4);
+            Assert.InRange(calibrator.CenterY(), Cy - 0.4, Cy + 0.4);
             Assert.InRange(calibrator.FOVX(), 2 * Math.Atan(Cx / F) * 180 / Math.PI - 0.5, 2 * Math.Atan(Cx / F) * 180 / Math.PI + 0.5);
             Assert.InRange(calibrator.FOVY(), 2 * Math.Atan(Cy / F) * 180 / Math.PI - 0.5, 2 * Math.Atan(Cy / F) * 180 / Math.PI + 0.5);
             using (Emgu.CV.Image<Emgu.CV.Structure.Bgr, byte> undistorted = calibrator.UndistortImg(new Emgu.CV.Image<Emgu.CV.Structure.Bgr, byte>(Path.Combine(m_folder, "view0.bmp"))))
@@ -112,7 +114,7 @@ namespace TORLATIX.LaserScan.Tests
             {
                 PictureBox original = new PictureBox(), undistorted = new PictureBox();
                 clsCameraCalibratorEmgu calibrator = new clsCameraCalibratorEmgu();
-                // an earlier pincushion lens would undistort the corners from outside the picture: black
+                // an earlier pincushion lens, whose maps would undistort the view otherwise
                 Ui.Lens(0.3, Path.Combine(m_folder, "lens.xml"));
                 calibrator.LoadIntrinsicCameraParametersFromXML(Path.Combine(m_folder, "lens.xml"));
                 calibrator.UndistortImg(new Image<Bgr, byte>(Ui.Frame(640, 480)));
@@ -122,7 +124,13 @@ namespace TORLATIX.LaserScan.Tests
                 Assert.True(calibrator.CalibFile.Exists);
                 Assert.InRange(calibrator.CenterX(), Cx - 3, Cx + 3);
                 Assert.NotNull(original.Image);
-                Assert.Equal(Color.White.ToArgb(), ((Bitmap)undistorted.Image).GetPixel(0, 0).ToArgb());
+                // the last view through the new parameters, as a calibrator loading the xml gives it
+                clsCameraCalibratorEmgu loaded = new clsCameraCalibratorEmgu();
+                loaded.LoadIntrinsicCameraParametersFromXML(calibrator.CalibFile.FullName);
+                Bitmap expected = loaded.UndistortImg(new Image<Bgr, byte>(new DirectoryInfo(m_folder).GetFiles("*.bmp").Last().FullName)).Bitmap;
+                for (int x = 0; x < 640; x += 8)
+                    for (int y = 0; y < 480; y += 8)
+                        Assert.Equal(expected.GetPixel(x, y), ((Bitmap)undistorted.Image).GetPixel(x, y));
             });
         }
 
