@@ -645,7 +645,7 @@ namespace TORLATIX.LaserScan
                     addCrossProduct(new PointF((float)pBefore.x, (float)pBefore.y), m_calculatedCircle.Center);
                     LaserScanMeasurementData pAfter = m_radList[m_gapIdx2 + 1];
                     addCrossProduct(m_calculatedCircle.Center, new PointF((float)pAfter.x, (float)pAfter.y));
-                    angleSum = ((pAfter.oangle - pBefore.oangle + Math.PI*2) % (Math.PI*2))*0.5*m_calculatedCircle.Radius*m_calculatedCircle.Radius;
+                    angleSum = ForwardAngle(pBefore.oangle, pAfter.oangle)*0.5*m_calculatedCircle.Radius*m_calculatedCircle.Radius;
                     idx = m_gapIdx2;
 
                 }
@@ -698,7 +698,7 @@ namespace TORLATIX.LaserScan
 	    }
 
 	    private double FindRadiusAtAngle(double angle, double circleRadius) {
-	        if (m_haveLargeGap && (angle - m_radList[m_gapIdx1 - 1].oangle + Math.PI*2) % (Math.PI*2) < (m_radList[m_gapIdx2 + 1].oangle - m_radList[m_gapIdx1 - 1].oangle + Math.PI*2) % (Math.PI*2)) {
+	        if (m_haveLargeGap && ForwardAngle(m_radList[m_gapIdx1 - 1].oangle, angle) < ForwardAngle(m_radList[m_gapIdx1 - 1].oangle, m_radList[m_gapIdx2 + 1].oangle)) {
                 return circleRadius;
 	        }
             double radius = 0;
@@ -713,6 +713,13 @@ namespace TORLATIX.LaserScan
 	            }
 	        }
 	        return radius;
+	    }
+
+	    /// <summary>
+	    /// Winkel von <paramref name="from"/> vorwärts bis <paramref name="to"/>, über ±180° hinweg: 0 bis 2π
+	    /// </summary>
+	    private static double ForwardAngle(double from, double to) {
+	        return (to - from + Math.PI*2) % (Math.PI*2);
 	    }
 
 	    private void ShowResults(string calcDiameter = null, string measurementCount = null, string areaLossPercent = null, string minDiameter = null,
